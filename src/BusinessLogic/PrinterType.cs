@@ -1,0 +1,13 @@
+using MenuOnlineFendanix.Entities;
+
+namespace MenuOnlineFendanix.BusinessLogic
+{
+    /// <summary>
+    /// Command dialect an implementation reports through SupportedPrinterType.
+    /// </summary>
+    public enum PrinterType
+    {
+        StarMicronics,
+        ESCPOSCompatible
+    }
+}
