@@ -27,6 +27,17 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
     }
 
     /// <summary>
+    /// Wraps one order in a collection so single and grouped orders share the same rendering.
+    /// </summary>
+    public async Task<byte[]> GetNextPrinterCommands(Order order)
+    {
+        var orders = new OrderCollection();
+        orders.SetOrders(new Order[] { order });
+
+        return await GetNextPrinterCommands(orders);
+    }
+
+    /// <summary>
     /// Builds the whole ticket as one ESC/POS byte array: header, product lines, total, beep and
     /// cut.
     /// </summary>

@@ -61,7 +61,7 @@ namespace MenuOnlineFendanix.Endpoints
             if (json == null)
             {
                 httpContextAccessor.HttpContext.Response.StatusCode = 400;
-                return null;            
+                return string.Empty;            
             }
 
             PollRequest pollRequest = PollRequest.FromJson(json);

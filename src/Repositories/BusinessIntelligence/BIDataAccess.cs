@@ -43,7 +43,7 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
                 var modifiers = await orderUtilities.GetModifiersByGroupFromOrderDetail(orderDetail, modifierOptionsRepository, modifierGroupRepository, useNameToPrint);
                 // Groups are handled in ascending ordering. A null ordering sorts before any
                 // value.
-                foreach (KeyValuePair<(string, int?ordering), IEnumerable<string>> item in modifiers.OrderBy(x => x.Key.ordering))
+                foreach (KeyValuePair<(string, int?ordering), IEnumerable<string>> item in modifiers.OrderBy(x => x.Key.Group))
                 {
                     // A null group name reuses the group and options of the previous entry for
                     // this detail, which are empty for the first entry.

@@ -1,0 +1,7 @@
+namespace MenuOnlineFendanix.DTOs;
+
+public class ProductDashboardUpdateOrderingDTO
+{
+    public int Id { get; set; }
+    public int? Ordering { get; set; }
+}
