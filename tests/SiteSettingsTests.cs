@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text.Json;
 using MenuOnlineFendanix.Entities;
 
 namespace MenuOnlineFendanix.Tests;
@@ -14,5 +15,21 @@ public class SiteSettingsTests
 
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         Assert.Equal("[]", await response.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task SiteSettings_AreAListOfTheOneRow()
+    {
+        using var app = new ShopApp();
+        using (var db = app.Db())
+        {
+            db.Add(new SiteSettings { DomainName = "menu.example", StoreName = "Shop One", StoreId = 1, PrintFontSize = 2 });
+            db.SaveChanges();
+        }
+
+        var settings = JsonDocument.Parse(await app.CreateClient().GetStringAsync("/api/1/siteSettings/")).RootElement;
+
+        var row = Assert.Single(settings.EnumerateArray());
+        Assert.Equal(("menu.example", "Shop One", 2), (row.GetProperty("domainName").GetString(), row.GetProperty("storeName").GetString(), row.GetProperty("printFontSize").GetInt32()));
     }
 }
