@@ -119,11 +119,19 @@ public class PublicCallTests
     [Fact]
     public void TranslationManager_ReadsTheStringsResource()
     {
-        TranslationManager.ChangeLanguage("es");
+        var (culture, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+        try
+        {
+            TranslationManager.ChangeLanguage("es");
 
-        Assert.Equal("es", CultureInfo.CurrentUICulture.Name);
-        Assert.Equal("Total", TranslationManager.GetTranslation("Total"));
-        Assert.Null(TranslationManager.GetTranslation("NoSuchString"));
+            Assert.Equal("es", CultureInfo.CurrentUICulture.Name);
+            Assert.Equal("Total", TranslationManager.GetTranslation("Total"));
+            Assert.Null(TranslationManager.GetTranslation("NoSuchString"));
+        }
+        finally
+        {
+            (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
+        }
     }
 
     [Fact]
