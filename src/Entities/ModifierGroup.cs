@@ -23,7 +23,7 @@ namespace MenuOnlineFendanix.Entities
 
         public IEnumerable<ModifierOption> GetAllModifierOptionsIncludingBase()
         {
-            return (ModifierGroupBase?.ModifierOptions ?? new List<ModifierOption>()).Concat(ModifierOptions);
+            return (ModifierGroupBase?.ModifierOptions ?? Enumerable.Empty<ModifierOption>()).Concat(ModifierOptions);
         }
     }
 }
