@@ -1,5 +1,10 @@
 // Stand-in for the TinifyAPI client, which NuGet does not serve here. There is no compression
-// service: a source is written back with its own bytes, and Validate refuses an empty key.
+// service: ImageSharp compresses locally (a PNG to a palette, a JPEG at quality 75; any other
+// format is written back with its own bytes), and Validate refuses an empty key.
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.Formats.Jpeg;
+using SixLabors.ImageSharp.Formats.Png;
+
 namespace TinifyAPI
 {
     public static class Tinify
@@ -31,7 +36,14 @@ namespace TinifyAPI
 
         public Task ToFile(string path)
         {
-            return File.WriteAllBytesAsync(path, data);
+            using var image = Image.Load(data, out var format);
+            if (format is PngFormat)
+                image.Save(path, new PngEncoder { ColorType = PngColorType.Palette });
+            else if (format is JpegFormat)
+                image.Save(path, new JpegEncoder { Quality = 75 });
+            else
+                File.WriteAllBytes(path, data);
+            return Task.CompletedTask;
         }
     }
 

@@ -4,6 +4,7 @@ using System.Net;
 using MenuOnlineFendanix.BusinessLogic;
 using MenuOnlineFendanix.DTOs;
 using MenuOnlineFendanix.Entities;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace MenuOnlineFendanix.Tests;
@@ -61,6 +62,27 @@ public class ImageTests
         var served = await client.GetAsync(image);
         Assert.Equal(HttpStatusCode.OK, served.StatusCode);
         Assert.Equal("image/png", served.Content.Headers.ContentType!.MediaType);
+    }
+
+    [Fact]
+    public async Task AssignImagesFromFiles_WithAKeyCompressesAGifIntoAPngAndLinksThePng()
+    {
+        using var app = new ShopApp();
+        using var keyed = app.WithWebHostBuilder(builder => builder.UseSetting("TinifySettings:TinyPngKeys:0", "key"));
+        var (product, _) = AddProductAndCategory(app);
+        using (var bitmap = new Bitmap(400, 300))
+            bitmap.Save(Path.Combine(app.StoreFolder, $"prod{product.Id}.gif"), ImageFormat.Gif);
+        var client = keyed.CreateClient();
+
+        var response = await client.PostAsync("/api/1/images/assignImagesFromFiles", null);
+
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        Assert.Equal(new[] { $"prod{product.Id}.png" }, Directory.GetFiles(Path.Combine(app.StoreFolder, "imgsprod")).Select(Path.GetFileName));
+        Assert.Empty(Directory.GetFiles(app.StoreFolder));
+        using var db = app.Db();
+        var image = db.Products.Single().Image;
+        Assert.Equal($"http://localhost/shop1/imgsprod/prod{product.Id}.png", image);
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(image)).StatusCode);
     }
 
     [Fact]

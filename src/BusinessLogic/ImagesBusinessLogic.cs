@@ -56,9 +56,9 @@ namespace MenuOnlineFendanix.BusinessLogic
 
 
         /// <summary>
-        /// For each category: resize in place first, then move into the category folders, then
-        /// write the links, so the database points at files that already exist at their
-        /// destination.
+        /// For each category: resize in place first, then compress, then move into the category
+        /// folders, then write the links, so the database points at files that already exist at
+        /// their destination.
         /// </summary>
         private async Task ProcessClassifyAndLinkImages(IEnumerable<ImageInfoCategorizationContainer> imagesToCategorizeContainers)
         {
@@ -71,6 +71,8 @@ namespace MenuOnlineFendanix.BusinessLogic
 
                 var files = imagesToProcess.Select(i => new FileInfo(i.SourcePath));
                 var imagesBySourcePath = imagesToProcess.ToDictionary(i => i.SourcePath);
+                imageCompressor.CompressImages(files, (oldPath, newPath) => imagesBySourcePath[oldPath]
+                    .ApplyNameAndExtensionChange(Path.GetFileNameWithoutExtension(newPath), Path.GetExtension(newPath)));
 
                 bool isImageCategorized = await storeFilesHandler.MoveImagesToCategoriesFolders(imagesToProcess);
 

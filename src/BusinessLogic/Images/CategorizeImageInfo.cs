@@ -44,8 +44,8 @@ namespace MenuOnlineFendanix.BusinessLogic.Images
         {
             // GetDirectoryName returns null for a null or root path, and Combine then throws
             // ArgumentNullException. Both paths therefore need a directory part.
-            this.SourcePath = Combine(GetDirectoryName(this.SourcePath), newName, newExtension);
-            this.DestinationPath = Combine(GetDirectoryName(this.DestinationPath), GetFileName(this.DestinationPath), newExtension);
+            this.SourcePath = Combine(GetDirectoryName(this.SourcePath), newName + newExtension);
+            this.DestinationPath = Combine(GetDirectoryName(this.DestinationPath), GetFileNameWithoutExtension(this.DestinationPath) + newExtension);
         }
     }
 }
