@@ -34,7 +34,8 @@ public class DashboardTests
         using var app = new ShopApp();
         var now = DateTime.Now;
         AddOrder(app, now.Date + (now - now.Date) / 2, 3m, 4.5m);
-        AddOrder(app, now.Date.AddDays(-1).AddHours(12), 2m);
+        AddOrder(app, now.Date.AddDays(-1) + (now - now.Date) / 2, 2m);
+        AddOrder(app, now.AddDays(-1) + (now.Date.AddDays(1) - now) / 2, 50m);
         AddOrder(app, now.Date.AddDays(-3), 100m);
 
         var cards = await app.CreateClient().GetFromJsonAsync<JsonElement>("/api/1/dashboard/");

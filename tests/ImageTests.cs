@@ -41,7 +41,7 @@ public class ImageTests
         using var app = new ShopApp();
         var (product, category) = AddProductAndCategory(app);
         File.WriteAllBytes(Path.Combine(app.StoreFolder, $"prod{product.Id}_01.png"), Png(800, 600));
-        File.WriteAllBytes(Path.Combine(app.StoreFolder, $"prod{product.Id}_02.png"), Png(800, 600));
+        File.WriteAllBytes(Path.Combine(app.StoreFolder, $"Prod{product.Id}_02.png"), Png(800, 600));
         File.WriteAllBytes(Path.Combine(app.StoreFolder, $"cat{category.Id}.png"), Png(800, 600));
         File.WriteAllBytes(Path.Combine(app.StoreFolder, "logo.png"), Png(800, 600));
         var client = app.CreateClient();
@@ -51,13 +51,13 @@ public class ImageTests
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         Assert.Empty(await response.Content.ReadAsStringAsync());
         Assert.Equal(new Size(200, 150), SizeOf(Path.Combine(app.StoreFolder, "imgsprod", $"prod{product.Id}_01.png")));
-        Assert.Equal(new Size(200, 150), SizeOf(Path.Combine(app.StoreFolder, "imgsprod", $"prod{product.Id}_02.png")));
+        Assert.Equal(new Size(200, 150), SizeOf(Path.Combine(app.StoreFolder, "imgsprod", $"Prod{product.Id}_02.png")));
         Assert.Equal(new Size(400, 300), SizeOf(Path.Combine(app.StoreFolder, "imgscat", $"cat{category.Id}.png")));
         Assert.Equal(new[] { "logo.png" }, Directory.GetFiles(app.StoreFolder).Select(Path.GetFileName));
 
         using var db = app.Db();
         var image = db.Products.Single().Image;
-        Assert.Contains(image, new[] { $"http://localhost/shop1/imgsprod/prod{product.Id}_01.png", $"http://localhost/shop1/imgsprod/prod{product.Id}_02.png" });
+        Assert.Contains(image, new[] { $"http://localhost/shop1/imgsprod/prod{product.Id}_01.png", $"http://localhost/shop1/imgsprod/Prod{product.Id}_02.png" });
         Assert.Equal($"http://localhost/shop1/imgscat/cat{category.Id}.png", db.Categories.Single().Icon);
         var served = await client.GetAsync(image);
         Assert.Equal(HttpStatusCode.OK, served.StatusCode);
@@ -90,7 +90,7 @@ public class ImageTests
     {
         using var app = new ShopApp();
         AddProductAndCategory(app);
-        var names = new[] { "prod0_01.png", "prodx.png", "menu3.png", "Prod1.png" };
+        var names = new[] { "prod0_01.png", "prodx.png", "menu3.png" };
         foreach (var name in names)
             File.WriteAllBytes(Path.Combine(app.StoreFolder, name), Png(80, 60));
 

@@ -1,7 +1,9 @@
 using System.Net;
 using System.Text;
+using MenuOnlineFendanix.BusinessLogic;
 using MenuOnlineFendanix.Entities;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace MenuOnlineFendanix.Tests;
 
@@ -144,6 +146,23 @@ public class PrintingTests
         var nothingPending = await client.GetAsync("/api/1/starPrinter/?type=text/plain");
         Assert.Equal(HttpStatusCode.OK, nothingPending.StatusCode);
         Assert.Empty(await nothingPending.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task StarMarkup_TakesItsSizeFromTheSiteSettings()
+    {
+        using var app = new ShopApp();
+        var order = AddOrder(app, 5, 1, DateTime.UtcNow.AddMinutes(-5), AddMenu(app));
+        using var request = app.ShopRequest();
+        var star = request.ServiceProvider.GetRequiredService<StarPrinterBusinessLogic>();
+
+        Assert.True(Holds(await star.GetNextPrinterCommands(order), "[magnify: width 1; height 1]"));
+        using (var db = app.Db())
+        {
+            db.Add(new SiteSettings { DomainName = "menu.example", StoreName = "Shop One", StoreId = 1, PrintFontSize = 2 });
+            db.SaveChanges();
+        }
+        Assert.True(Holds(await star.GetNextPrinterCommands(order), "[magnify: width 2; height 2]"));
     }
 
     [Fact]

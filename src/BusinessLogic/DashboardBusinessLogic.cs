@@ -32,10 +32,9 @@ public class DashboardBusinessLogic
             => d.OrderDate.Day == DateTime.Now.Day && d.OrderDate.Month == DateTime.Now.Month && d.OrderDate.Year == DateTime.Now.Year
         ).Sum(p => p.UnitPrice);
 
-        // Sums all of yesterday, not only up to the current hour, even though the card label
-        // speaks of the same hour.
+        // Sums yesterday only up to the current time of day, as the card label says.
         double totalForTheYesterday = details_filtered_for_1.Where(d
-            => d.OrderDate.Date == DateTime.Now.Date.AddDays(-1)
+            => d.OrderDate.Date == DateTime.Now.Date.AddDays(-1) && d.OrderDate <= DateTime.Now.AddDays(-1)
         ).Sum(p => p.UnitPrice);
 
         // Cards 2 to 5 reuse today's total and cards 3 and 5 reuse yesterday's; only card 1 shows

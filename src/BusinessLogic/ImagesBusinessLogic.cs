@@ -274,8 +274,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         /// <summary>
         /// Splits a name such as "prod12_03" into prefix "prod", object id 12 and image number 3.
-        /// Prefix matching here is case-sensitive even though the set ignores case. The name is
-        /// valid only with a known prefix and an id above 0.
+        /// The name is valid only with a known prefix and an id above 0.
         /// </summary>
         private (string? category, int? referedObjectId, int? imageNumber, bool isValid) ParseImageFileName(string fileName)
         {
@@ -288,7 +287,7 @@ namespace MenuOnlineFendanix.BusinessLogic
             {
                 // Every prefix is tested in turn against the already shortened name, so a name
                 // starting with two prefixes loses both and keeps the last one matched.
-                if (fileNameWithoutPrefix.StartsWith(catPrefix))
+                if (fileNameWithoutPrefix.StartsWith(catPrefix, StringComparison.OrdinalIgnoreCase))
                 {
                     imageCategory = catPrefix;
                     fileNameWithoutPrefix = fileNameWithoutPrefix.Substring(catPrefix.Length);

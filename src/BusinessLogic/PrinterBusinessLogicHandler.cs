@@ -105,8 +105,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         private DateTime GetMinimumDateForNextOrder()
         {
-            // Orders older than two hours are ignored. Uses UTC, while the Star logic's copy of
-            // this window uses local time.
+            // Orders older than two hours are ignored.
             return DateTime.UtcNow.AddHours(-2);
         }
     }

@@ -64,9 +64,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         private DateTime GetMinimumDateForNextOrder()
         {
-            // Local time, unlike the UTC window in the handler, so the two can disagree on which
-            // orders are recent by the server's UTC offset.
-            return DateTime.Now.AddHours(-2);
+            return DateTime.UtcNow.AddHours(-2);
         }
 
         /// <summary>
@@ -83,8 +81,8 @@ namespace MenuOnlineFendanix.BusinessLogic
         }
         public async Task<byte[]> GetNextPrinterCommands(OrderCollection orders)
         {
-            // Magnify factor for width and height; "1" prints at normal size.
-            var printFontSize = "1";
+            // Magnify factor for width and height from the site settings; "1" (normal size) when there are none.
+            var printFontSize = (await siteSettingsRepository.GetAll())?.PrintFontSize.ToString();
 
             var template = @"
 [magnify: width {printFontSize}; height {printFontSize}]

@@ -31,8 +31,7 @@ namespace MenuOnlineFendanix.Repositories
             restrictedFoodTimes.Id = 0;
             context.Add(restrictedFoodTimes);
             await context.SaveChangesAsync();
-            // This returns the owning category's id, not the id of the new row.
-            return restrictedFoodTimes.CategoryId;
+            return restrictedFoodTimes.Id;
         }
         public async Task Delete(int id)
         {
