@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using MenuOnlineFendanix.BusinessLogic;
+using MenuOnlineFendanix.BusinessLogic.Import;
 using MenuOnlineFendanix.Entities;
 using Microsoft.Extensions.DependencyInjection;
 using OfficeOpenXml;
@@ -48,12 +49,13 @@ public class TranslationTests
         return new ExcelPackage(new MemoryStream(await response.Content.ReadAsByteArrayAsync()));
     }
 
-    private static async Task Import(HttpClient client, ExcelPackage package)
+    private static async Task<string> Import(HttpClient client, ExcelPackage package)
     {
         var file = new ByteArrayContent(package.GetAsByteArray());
         file.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
         var response = await client.PostAsync("/api/1/translations/bulkTranslationsImport", new MultipartFormDataContent { { file, "file", "translations.xlsx" } });
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        return await response.Content.ReadAsStringAsync();
     }
 
     private static List<(TranslationEntityType, string, string, string, string?)> StoredTranslations(ShopApp app)
@@ -120,6 +122,25 @@ public class TranslationTests
         }.OrderBy(t => t), StoredTranslations(app));
         using var again = await Export(client);
         Assert.Equal("Hambourgeois", again.Workbook.Worksheets["Translation Products"].Cells[2, 6].Value);
+    }
+
+    [Fact]
+    public async Task Import_OfAWorkbookLackingASheetOrOfNoListKeepsTheStoredTranslations()
+    {
+        using var app = new ShopApp();
+        AddTranslatedMenu(app);
+        var client = app.CreateClient();
+        var stored = StoredTranslations(app);
+        using var package = await Export(client);
+        package.Workbook.Worksheets.Delete("Translation Categories");
+
+        Assert.Contains("OK = False", await Import(client, package));
+        Assert.Equal(stored, StoredTranslations(app));
+
+        using var request = app.ShopRequest();
+        var logic = request.ServiceProvider.GetRequiredService<TranslationBulkImportBusinessLogic>();
+        await Assert.ThrowsAsync<ArgumentNullException>(() => logic.ImportTranslations(null!));
+        Assert.Equal(stored, StoredTranslations(app));
     }
 
     [Fact]

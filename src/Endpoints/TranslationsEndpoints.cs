@@ -51,12 +51,12 @@ namespace MenuOnlineFendanix.Endpoints
                 "export_translations.xlsx");
         }
 
-        public static async Task<IActionResult> ImportTranslationsFile(IFormFile file,
+        public static async Task<IResult> ImportTranslationsFile(IFormFile file,
             [FromServices] ITranslationBulkImportHandler translationBulkImportHandler, string shopId)
         {
             var ok = await translationBulkImportHandler.Import(file);
 
-            return new OkObjectResult("OK = " + ok);
+            return Results.Text("OK = " + ok);
         }
 
     }

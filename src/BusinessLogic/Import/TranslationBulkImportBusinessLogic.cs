@@ -28,9 +28,10 @@ namespace MenuOnlineFendanix.BusinessLogic.Import
 
         public async Task ImportTranslations(List<TranslationDTO> translationsFromFile)
         {
-            // ExecuteDelete runs its delete directly against the database as soon as it is called.
-            // It does not load the rows or wait for SaveChangesAsync, so the old translations are
-            // already gone before any imported row is added.
+            // ExecuteDelete runs its delete directly against the database as soon as it is called,
+            // so the delete and the insert share one transaction: a failure before the commit
+            // leaves the old translations in place.
+            using var transaction = await context.Database.BeginTransactionAsync();
             context.Translations.ExecuteDelete();
 
             // This throws if the list is null.
@@ -51,6 +52,8 @@ namespace MenuOnlineFendanix.BusinessLogic.Import
                 context.Translations.AddRange(translations);
                 await context.SaveChangesAsync();
             }
+
+            await transaction.CommitAsync();
         }
     }
 }

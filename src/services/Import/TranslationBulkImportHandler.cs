@@ -127,6 +127,14 @@ namespace MenuOnlineFendanix.services.Import
             var variantsTranslationWorkSheet = package.Workbook.Worksheets["Translation Variants"];
             var categoriesTranslationWorkSheet = package.Workbook.Worksheets["Translation Categories"];
 
+            // A workbook that lacks one of these sheets, or holds an empty one, is not imported, so
+            // the stored translations stay as they are.
+            if (new[] { productTranslationWorkSheet, modifierGroupTranslationWorkSheet, modifierOptionTranslationWorkSheet, variantsTranslationWorkSheet, categoriesTranslationWorkSheet }
+                .Any(worksheet => worksheet?.Dimension == null))
+            {
+                return false;
+            }
+
             // Translations are appended in sheet order, products first and categories last.
             HandleWorksheet(productTranslationWorkSheet, packageDto, TranslationEntityType.Product, HandleEntityRow, 2, 0);
             HandleWorksheet(modifierGroupTranslationWorkSheet, packageDto, TranslationEntityType.ModifierGroup, HandleEntityRow, 2, 0);
