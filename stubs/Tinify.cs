@@ -1,6 +1,7 @@
 // Stand-in for the TinifyAPI client, which NuGet does not serve here. There is no compression
 // service: ImageSharp compresses locally (a PNG to a palette, a JPEG at quality 75; any other
-// format is written back with its own bytes), and Validate refuses an empty key.
+// format is written back with its own bytes, and what is no image is refused as the client's
+// error), and Validate refuses an empty key.
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Jpeg;
 using SixLabors.ImageSharp.Formats.Png;
@@ -36,13 +37,21 @@ namespace TinifyAPI
 
         public Task ToFile(string path)
         {
-            using var image = Image.Load(data, out var format);
-            if (format is PngFormat)
-                image.Save(path, new PngEncoder { ColorType = PngColorType.Palette });
-            else if (format is JpegFormat)
-                image.Save(path, new JpegEncoder { Quality = 75 });
-            else
-                File.WriteAllBytes(path, data);
+            try
+            {
+                using var image = Image.Load(data, out var format);
+                if (format is PngFormat)
+                    image.Save(path, new PngEncoder { ColorType = PngColorType.Palette });
+                else if (format is JpegFormat)
+                    image.Save(path, new JpegEncoder { Quality = 75 });
+                else
+                    File.WriteAllBytes(path, data);
+            }
+            catch (ImageFormatException ex)
+            {
+                // Like the service's answer to an upload that is no image, through the returned task.
+                return Task.FromException(new ClientException(ex.Message));
+            }
             return Task.CompletedTask;
         }
     }

@@ -59,9 +59,12 @@ public class PublicCallTests
         Assert.Empty(renamed);
         Assert.True(File.Exists(gif));
 
-        keyed.Services.GetRequiredService<IImageCompressor>().CompressImages(new[] { new FileInfo(gif) }, (from, to) => renamed.Add((from, to)));
+        var broken = Path.Combine(app.Folder, "broken.png");
+        File.WriteAllText(broken, "no image");
+        keyed.Services.GetRequiredService<IImageCompressor>().CompressImages(new[] { new FileInfo(broken), new FileInfo(gif) }, (from, to) => renamed.Add((from, to)));
         var png = Path.Combine(app.Folder, "logo.png");
         Assert.Equal((gif, png), Assert.Single(renamed));
+        Assert.Equal("no image", File.ReadAllText(broken));
         Assert.False(File.Exists(gif));
         using var image = Image.FromFile(png);
         Assert.Equal(ImageFormat.Png, image.RawFormat);

@@ -86,7 +86,7 @@ public class TinifyAPIClient: IImageCompressor
                 var optimizableFilePath = Path.Combine(originalFilePath, optimizableFileName);
                 var source = Tinify.FromFile(optimizableFilePath);
                 // Overwrites the file in place with the compressed result.
-                source.ToFile(optimizableFilePath).Wait();
+                source.ToFile(optimizableFilePath).GetAwaiter().GetResult();
                 // A differing path means a GIF was replaced by a PNG; the callback receives the
                 // old and new full paths.
                 if (!string.Equals(optimizableFilePath, pendingFile.Value.FullName))
@@ -98,23 +98,19 @@ public class TinifyAPIClient: IImageCompressor
             catch (ClientException ex)
             {
                 Console.WriteLine("2. The error message is: " + ex.Message); // Check your source image and request options.
-                Console.ReadKey();
             }
             catch (ServerException ex)
             {
                 Console.WriteLine("3. The error message is: " + ex.Message); // Temporary issue with the Tinify API.
-                Console.ReadKey();
             }
             catch (TinifyAPI.ConnectionException ex)
             {
                 Console.WriteLine("4. The error message is: " + ex.Message);
                 // A network connection error occurred.
-                Console.ReadKey();
             }
             catch (Exception ex)
             {
                 Console.WriteLine("5. The error message is: " + ex.Message);
-                Console.ReadKey();
                 // Any non-Tinify error stops this pass, leaving the remaining files pending for
                 // the next key.
                 break; // Something else went wrong, unrelated to the Tinify API.
@@ -149,7 +145,7 @@ public class TinifyAPIClient: IImageCompressor
             Console.WriteLine("Key: " + (j + 1));
             try
             {
-                Tinify.Validate().Wait();
+                Tinify.Validate().GetAwaiter().GetResult();
                 Console.WriteLine("API Key validated successfully.");
             }
             catch (Exception ex)
