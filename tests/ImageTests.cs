@@ -134,13 +134,14 @@ public class ImageTests
         using (var request = app.ShopRequest())
         {
             var logic = request.ServiceProvider.GetRequiredService<ProductBusinessLogic>();
-            await logic.UpdateProduct(new EditProductDTO { ProductId = product.Id, ImageAsBase64 = image, ImageExtension = "png", Name = "", Enabled = false });
+            await logic.UpdateProduct(new EditProductDTO { ProductId = product.Id, Name = "", Enabled = false });
         }
 
         using (var db = app.Db())
         {
             var stored = db.Products.Single();
             Assert.Equal(("Cheeseburger", "Beef and cheese", 7m, false), (stored.Name, stored.Description, stored.Price, stored.Enabled));
+            Assert.Equal($"http://localhost/shop1/imgsprod/prod{product.Id}.png", stored.Image);
         }
     }
 

@@ -78,8 +78,9 @@ namespace MenuOnlineFendanix.BusinessLogic
 
                 var linkImagesMethod = GetImageLinker(container.Category);
 
-                // A category with no linker keeps its moved files but gets no database update.
-                if (linkImagesMethod != null)
+                // A category with no linker keeps its moved files but gets no database update, and
+                // nothing is linked when the files could not be moved.
+                if (linkImagesMethod != null && isImageCategorized)
                 {
                     foreach (var group in imagesToProcess.GroupBy(i => i.ReferredObjectId))
                     {

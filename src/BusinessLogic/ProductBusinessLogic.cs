@@ -92,10 +92,13 @@ namespace MenuOnlineFendanix.BusinessLogic
             if (!productExists)
                 throw new KeyNotFoundException($"Product with id {editProductDto.ProductId} not found.");
 
-            // Always decodes and stores the image; a null or malformed Base64 string throws here,
-            // after the existence check but before any field changes.
-            var productImageBytes = Convert.FromBase64String(editProductDto.ImageAsBase64);
-            await imagesBusiness.AssignImageToProduct(editProductDto.ProductId, productImageBytes, editProductDto.ImageExtension);
+            // Without an image the stored one stays; a malformed Base64 string throws here, after
+            // the existence check but before any field changes.
+            if (!editProductDto.ImageAsBase64.IsNullOrEmpty())
+            {
+                var productImageBytes = Convert.FromBase64String(editProductDto.ImageAsBase64);
+                await imagesBusiness.AssignImageToProduct(editProductDto.ProductId, productImageBytes, editProductDto.ImageExtension);
+            }
 
             // Reload product after image update
             var product = await productRepository.GetById(editProductDto.ProductId);

@@ -57,7 +57,7 @@ namespace MenuOnlineFendanix.services
                     }
 
                     // Create a new bitmap with the desired dimensions
-                    var resizedImage = new Bitmap(newWidth, newHeight);
+                    using var resizedImage = new Bitmap(newWidth, newHeight);
 
                     // Create a graphics object from the resized image
                     using (var graphics = Graphics.FromImage(resizedImage))
