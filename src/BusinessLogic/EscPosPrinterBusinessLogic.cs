@@ -149,11 +149,11 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
                 var modifiersForTicket = await GetModifiersByGroupFromOrderDetail(orderDetail);
 
                 // Groups are sorted by the int in the key; null values sort first.
-                var modifierGroupOrdered = modifiersForTicket.OrderBy(g => g.Key.Item2);
+                var modifierGroupOrdered = modifiersForTicket.OrderBy(g => g.Key.SortOrder);
                 foreach (var modifierGroup in modifierGroupOrdered)
                 {
                     bytesToSend = ByteSplicer.Combine(bytesToSend,
-                                              e.PrintLine(modifierGroup.Key.Item1 + ": "));
+                                              e.PrintLine(modifierGroup.Key.Label + ": "));
                     var modifierNames = modifierGroup.Value.Select(modifierName => modifierName).ToList();
 
                     foreach (var modifierName in modifierNames)
@@ -177,7 +177,7 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
     /// Passes both repositories and true to the shared helper; the key holds a group name and a
     /// sort value.
     /// </summary>
-    private Task<IDictionary<(string, int?), IEnumerable<string>>> GetModifiersByGroupFromOrderDetail(OrderDetails orderDetail)
+    private Task<IDictionary<(string Label, int? SortOrder), IEnumerable<string>>> GetModifiersByGroupFromOrderDetail(OrderDetails orderDetail)
     {
         return orderUtilities.GetModifiersByGroupFromOrderDetail(orderDetail, modifierOptionsRepository, modifierGroupRepository, true);
     }

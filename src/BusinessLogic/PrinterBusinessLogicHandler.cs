@@ -56,7 +56,7 @@ namespace MenuOnlineFendanix.BusinessLogic
                 // SAVE STATISTICS WHEN PROCESSING PRINTING JOB
                 foreach (var processedOrder in nextOrders.Orders)
                 {
-                    await this.bIDataAccess.CrateOrderDetailsStatistics(processedOrder);
+                    await this.bIDataAccess.CreateOrderDetailsStatistics(processedOrder);
                     // Saved before the status update so the statistics persist even if the later
                     // Update throws.
                     this.dbContext.SaveChanges();

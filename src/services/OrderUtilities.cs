@@ -10,7 +10,7 @@ namespace MenuOnlineFendanix.services
         /// with the same label and ordering merge into one entry. Names fall back to Name or Label
         /// when NameToPrint is empty.
         /// </summary>
-        public async Task<IDictionary<(string Key, int? Group), IEnumerable<string>>> GetModifiersByGroupFromOrderDetail(
+        public async Task<IDictionary<(string Label, int? SortOrder), IEnumerable<string>>> GetModifiersByGroupFromOrderDetail(
             OrderDetails orderDetail,
             IRepositoryModifierOptions modifierOptionsRepository,
             IRepositoryModifierGroups modifierGroupRepository,
@@ -37,7 +37,7 @@ namespace MenuOnlineFendanix.services
 
             // Both of these are replaced or unused; the result comes only from the grouping below.
             var modifierOptionsInOrderDetailIds = orderDetail.OrderDetailModifier.Select(m => m.ModifierOptionId).ToHashSet();
-            var modifierOptionsGrouped = new Dictionary<(string Key, int? Group), IEnumerable<string>>();
+            var modifierOptionsGrouped = new Dictionary<(string Label, int? SortOrder), IEnumerable<string>>();
 
             modifierOptionsGrouped = modifierOptionAndGroup
                 .GroupBy(
@@ -51,7 +51,7 @@ namespace MenuOnlineFendanix.services
 
             return modifierOptionsGrouped;
 
-            (string Key, int? Group) GetModifierGroupDescriptor(ModifierGroup modifierGroup)
+            (string Label, int? SortOrder) GetModifierGroupDescriptor(ModifierGroup modifierGroup)
             {
                 // When useNameToPrint is false, a null Label becomes an empty key and is never
                 // replaced by NameToPrint.

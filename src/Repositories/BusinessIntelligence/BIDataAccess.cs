@@ -30,7 +30,7 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
         /// modifiers gets a single row with empty group and options. Rows are only added to the
         /// context here, so the caller's SaveChanges persists them.
         /// </summary>
-        public async Task CrateOrderDetailsStatistics(Order order)
+        public async Task CreateOrderDetailsStatistics(Order order)
         {
             var ordersToSave = new List<OrderDetailStatistics>();
             var useNameToPrint = false;
@@ -43,13 +43,13 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
                 var modifiers = await orderUtilities.GetModifiersByGroupFromOrderDetail(orderDetail, modifierOptionsRepository, modifierGroupRepository, useNameToPrint);
                 // Groups are handled in ascending ordering. A null ordering sorts before any
                 // value.
-                foreach (KeyValuePair<(string, int?ordering), IEnumerable<string>> item in modifiers.OrderBy(x => x.Key.Group))
+                foreach (KeyValuePair<(string Label, int? SortOrder), IEnumerable<string>> item in modifiers.OrderBy(x => x.Key.SortOrder))
                 {
                     // A null group name reuses the group and options of the previous entry for
                     // this detail, which are empty for the first entry.
-                    if (item.Key.Item1 != null)
+                    if (item.Key.Label != null)
                     {
-                        modifierGroup = item.Key.Item1;
+                        modifierGroup = item.Key.Label;
                         // Options are joined with "|", e.g. ["Small", "Extra cheese"] gives
                         // "Small|Extra cheese".
                         modifierOption = string.Join("|", item.Value);

@@ -7,6 +7,6 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
         /// <summary>
         /// Derives order-line statistics from a single order for later analysis.
         /// </summary>
-        Task CrateOrderDetailsStatistics(Order order);
+        Task CreateOrderDetailsStatistics(Order order);
     }
 }
