@@ -103,7 +103,7 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
         {
             // Category names are cut to 15 characters so they fit on one double-size line; a null
             // category throws here.
-            string categoryNameForTicket = orderDetail.ProductCategory.Length > 15 ? orderDetail.ProductCategory.Substring(0, 15) : orderDetail.ProductCategory;
+            string categoryNameForTicket = orderDetail.ProductCategory.Length > BusinessLogicConstants.PrinterConstants.ProductCategoryTicketMaxLength ? orderDetail.ProductCategory.Substring(0, BusinessLogicConstants.PrinterConstants.ProductCategoryTicketMaxLength) : orderDetail.ProductCategory;
 
             bytesToSend = ByteSplicer.Combine(bytesToSend,
                                               e.PrintLine(string.Empty));

@@ -36,8 +36,8 @@ namespace MenuOnlineFendanix.BusinessLogic
             // list is empty.
             ImageToObjectLinkers = new (StringComparer.OrdinalIgnoreCase)
             {
-                { "prod", (id, imageIds) => repositoryProducts.AssignImages(id, imageIds) },
-                { "cat", (id, imageIds) => repositoryCategories.AssignImage(id, imageIds.FirstOrDefault()) },
+                { BusinessLogicConstants.Images.ProductsFolderAndImagesPrefix, (id, imageIds) => repositoryProducts.AssignImages(id, imageIds) },
+                { BusinessLogicConstants.Images.CategoriesFolderPrefix, (id, imageIds) => repositoryCategories.AssignImage(id, imageIds.FirstOrDefault()) },
             };
             // Prefixes come from the linker keys, so adding a linker also makes its prefix
             // parseable.
@@ -124,7 +124,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
                 // The type is compared case-sensitively here, although container lookup ignores
                 // case.
-                if (imageInfo.ReferedObjectType == "prod")
+                if (imageInfo.ReferedObjectType == BusinessLogicConstants.Images.ProductsFolderAndImagesPrefix)
                 {
                     // A missing object is skipped silently, yet the linker below still runs for
                     // that id.
@@ -139,7 +139,7 @@ namespace MenuOnlineFendanix.BusinessLogic
                         }
                     }
                 }
-                else if (imageInfo.ReferedObjectType == "cat")
+                else if (imageInfo.ReferedObjectType == BusinessLogicConstants.Images.CategoriesFolderPrefix)
                 {
                     if (await repositoryCategories.IfExists(objectId))
                     {
@@ -181,7 +181,7 @@ namespace MenuOnlineFendanix.BusinessLogic
                         category,
                         imageNumber.GetValueOrDefault(),
                         uncategorizedImagePath,
-                        Path.Combine(imageContainerPath, "imgs" + category, uncategorizedImageFileName)
+                        Path.Combine(imageContainerPath, BusinessLogicConstants.Images.ImageCategoryFolderPrefix + category, uncategorizedImageFileName)
                     );
 
                     if (!imagesToCategorize.TryGetValue(imageInfo.ReferedObjectType, out var categoryContainer))
@@ -243,7 +243,7 @@ namespace MenuOnlineFendanix.BusinessLogic
                         category,
                         imageNumber.GetValueOrDefault(),
                         uncategorizedImagePath,
-                        Path.Combine(imageContainerPath, "imgs" + category, uncategorizedImageFileName)
+                        Path.Combine(imageContainerPath, BusinessLogicConstants.Images.ImageCategoryFolderPrefix + category, uncategorizedImageFileName)
                     );
 
                     if (!imagesToClassify.TryGetValue(imageInfo.ReferedObjectType, out var categoryContainer))
@@ -295,7 +295,7 @@ namespace MenuOnlineFendanix.BusinessLogic
                 }
             }
 
-            var fileNameParts = fileNameWithoutPrefix.Split("_", StringSplitOptions.RemoveEmptyEntries);
+            var fileNameParts = fileNameWithoutPrefix.Split(BusinessLogicConstants.Images.ReferredObjectIdSeparator, StringSplitOptions.RemoveEmptyEntries);
 
             if (fileNameParts.Length > 0)
                 int.TryParse(fileNameParts[0], out productId);
@@ -310,7 +310,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         private string BuildUncategorizedProductImagePath(string uncategorizedImagesPath, int productId, string imageExtension)
         {
-            return Path.Combine(uncategorizedImagesPath, $"{"prod"}{productId}.{imageExtension}");
+            return Path.Combine(uncategorizedImagesPath, $"{BusinessLogicConstants.Images.ProductsFolderAndImagesPrefix}{productId}.{imageExtension}");
         }
 
         /// <summary>
@@ -320,8 +320,8 @@ namespace MenuOnlineFendanix.BusinessLogic
         {
             return category.ToLower() switch
             {
-                "cat" => 400,
-                "prod" => 200,
+                BusinessLogicConstants.Images.CategoriesFolderPrefix => 400,
+                BusinessLogicConstants.Images.ProductsFolderAndImagesPrefix => 200,
                 _ => 200
             };
         }

@@ -106,7 +106,7 @@ namespace MenuOnlineFendanix.BusinessLogic
         private DateTime GetMinimumDateForNextOrder()
         {
             // Orders older than two hours are ignored.
-            return DateTime.UtcNow.AddHours(-2);
+            return DateTime.UtcNow.AddHours(OrderConstants.ProcessableOrderHoursOffset);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace MenuOnlineFendanix.BusinessLogic
             };
 
             // Advertises every output type the Star library can produce from Star markup.
-            pollResponse.mediaTypes.AddRange(Document.GetOutputTypesFromType("text/vnd.star.markup"));
+            pollResponse.mediaTypes.AddRange(Document.GetOutputTypesFromType(CloudPrintConstants.MarkupPrintType));
 
             var responseBody = Newtonsoft.Json.JsonConvert.SerializeObject(pollResponse);
 
@@ -64,7 +64,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         private DateTime GetMinimumDateForNextOrder()
         {
-            return DateTime.UtcNow.AddHours(-2);
+            return DateTime.UtcNow.AddHours(OrderConstants.ProcessableOrderHoursOffset);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ Name: {CustomerName}
 
 
                 // Determinar en número de carácteres de la columna 'productCategory' [MAX=15]
-                var productCategory = orderDetail.ProductCategory.Length > 15 ? orderDetail.ProductCategory.Substring(0, 15) : orderDetail.ProductCategory;
+                var productCategory = orderDetail.ProductCategory.Length > BusinessLogicConstants.PrinterConstants.ProductCategoryTicketMaxLength ? orderDetail.ProductCategory.Substring(0, BusinessLogicConstants.PrinterConstants.ProductCategoryTicketMaxLength) : orderDetail.ProductCategory;
                 // Categories longer than 15 characters are cut, e.g. "Desserts and Cakes" prints
                 // "Desserts and Ca". A null category throws on Length.
                 productMarkup = productMarkup.Replace("{ProductCategory}", productCategory);

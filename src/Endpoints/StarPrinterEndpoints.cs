@@ -48,7 +48,7 @@ namespace MenuOnlineFendanix.Endpoints
 
             // Convert to the desired output format
             response.ContentType = outputFormat;
-            Document.Convert(printJob, "text/vnd.star.markup",
+            Document.Convert(printJob, CloudPrintConstants.MarkupPrintType,
                 response.BodyWriter.AsStream(), outputFormat);
         }
 

@@ -52,7 +52,7 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
                         modifierGroup = item.Key.Label;
                         // Options are joined with "|", e.g. ["Small", "Extra cheese"] gives
                         // "Small|Extra cheese".
-                        modifierOption = string.Join("|", item.Value);
+                        modifierOption = string.Join(OrderStatisticsConstants.OrderDetailModifierSeparator, item.Value);
                     }
                     SaveOrderToStats(order, orderDetail, modifierGroup, modifierOption);
                     isSaved = true;
