@@ -48,7 +48,7 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
         var cdt = orders.Timestamp;
         // Times are shown in the Windows "Romance Standard Time" zone; the id lookup depends on
         // the host's time zone data.
-        var zoneInfoDt = System.TimeZoneInfo.FindSystemTimeZoneById("Romance Standard Time");
+        var zoneInfoDt = TimeZoneInfo.FindSystemTimeZoneById("Romance Standard Time");
         // The timestamp is treated as UTC; a null timestamp becomes DateTime.MinValue.
         var convertedDt = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(cdt.GetValueOrDefault(), DateTimeKind.Utc), zoneInfoDt);
         var cdtStr = convertedDt.ToString("dd-MM-yyyy HH:mm");
@@ -85,7 +85,7 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
             e.PrintLine(string.Empty),
             e.LeftAlign(),
             e.CodePage(ESCPOS_NET.Emitters.CodePage.PC858_EURO),
-            e.Print(totalPriceString).Concat(new byte[] { (byte)0xd5 } ).ToArray(),
+            e.Print(totalPriceString).Concat(new byte[] { 0xd5 } ).ToArray(),
             e.PrintLine(string.Empty),
             EscPosExtensions.Beep(5, 50),
             e.PartialCutAfterFeed(3));
@@ -154,7 +154,7 @@ public class EscPosPrinterBusinessLogic : IPrinterBusinessLogic
                 {
                     bytesToSend = ByteSplicer.Combine(bytesToSend,
                                               e.PrintLine(modifierGroup.Key.Label + ": "));
-                    var modifierNames = modifierGroup.Value.Select(modifierName => modifierName).ToList();
+                    var modifierNames = modifierGroup.Value.ToList();
 
                     foreach (var modifierName in modifierNames)
                     {

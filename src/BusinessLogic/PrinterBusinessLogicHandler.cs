@@ -21,7 +21,7 @@ namespace MenuOnlineFendanix.BusinessLogic
         private Dictionary<PrinterType, IPrinterBusinessLogic> printerBusinessLogics;
 
         public PrinterBusinessLogicHandler(IEnumerable<IPrinterBusinessLogic> printerBusinessLogics,
-            MenuOnlineFendanix.Repositories.BusinessIntelligence.IBIDataAccess bIDataAccess, IOrdersDataAccess ordersDataAccess,
+            IBIDataAccess bIDataAccess, IOrdersDataAccess ordersDataAccess,
             ApplicationDbContext dbContext)
         {
             // ToDictionary throws if two registered implementations report the same

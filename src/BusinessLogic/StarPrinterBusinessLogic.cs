@@ -42,7 +42,7 @@ namespace MenuOnlineFendanix.BusinessLogic
 
             var pollResponse = new PollResponse
             {
-                jobReady = (await HasOrdersToPrint()) && true,
+                jobReady = await HasOrdersToPrint(),
                 mediaTypes = new List<string>()
             };
 
@@ -186,12 +186,12 @@ Name: {CustomerName}
                     foreach (var modifierGroup in modifiersByGroup.OrderBy(g => g.Key.SortOrder))
                     {
                         modifiers += "[column: left {GroupLabel}; indent 20]".Replace("{GroupLabel}", modifierGroup.Key.Label);
-                        modifiers += System.Environment.NewLine;
+                        modifiers += Environment.NewLine;
 
                         modifiers += string.Join(Environment.NewLine, modifierGroup.Value.Select(modifierName =>
                             "[column: left {ModifierName}; indent 22]".Replace("{ModifierName}", modifierName)));
 
-                        modifiers += System.Environment.NewLine;
+                        modifiers += Environment.NewLine;
                     }
                 }
 

@@ -94,7 +94,7 @@ namespace MenuOnlineFendanix.Endpoints
             {
                 var restrictedFoodTimes = mapper.Map<RestrictedFoodTimes>(dto);
 
-                var foodtimeid = await repository.Create(restrictedFoodTimes);
+                await repository.Create(restrictedFoodTimes);
 
                 restrictedFoodTimesDTO = mapper.Map<RestrictedFoodTimesDTO>(restrictedFoodTimes);
             }

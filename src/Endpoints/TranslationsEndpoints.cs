@@ -40,9 +40,7 @@ namespace MenuOnlineFendanix.Endpoints
             HttpContext context, string shopId)
 
         {
-            var exportStream = new MemoryStream();
-
-            exportStream = await translationBulkExportHandler.Export();
+            var exportStream = await translationBulkExportHandler.Export();
             exportStream.Position = 0;
             context.Response.Headers.Add("Content-Disposition", "attachment; filename=export_translations.xlsx");
             context.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";

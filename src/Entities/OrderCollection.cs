@@ -22,7 +22,7 @@ namespace MenuOnlineFendanix.Entities
         /// </summary>
         public void SetOrders(IEnumerable<Order> orders)
         {
-            Orders = (IReadOnlyCollection<Order>)(orders?.ToArray() ?? Array.Empty<Order>());
+            Orders = orders?.ToArray() ?? Array.Empty<Order>();
 
             if (Orders.Count == 0)
             {

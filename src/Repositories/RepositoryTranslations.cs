@@ -57,7 +57,6 @@ namespace MenuOnlineFendanix.Repositories
         /// </summary>
         public async Task<IReadOnlyCollection<Translation>> GetAllByEntityTypeAndLanguageCode(TranslationEntityType entityType, string languageCode)
         {
-            var query = _context.Translations.AsQueryable();
             var allTranslations = await _context.Translations
                 .Where(x => x.TranslationEntityType == entityType && x.LanguageCode == languageCode)
                 .OrderBy(x => x.Id)
@@ -71,7 +70,6 @@ namespace MenuOnlineFendanix.Repositories
         /// </summary>
         public async Task<IReadOnlyCollection<Translation>> GetAllForProductsAndDependentObjects(string languageCode)
         {
-            var query = _context.Translations.AsQueryable();
             var allTranslations = await _context.Translations
                 .Where(x =>
                     allProductRelatedTranslationEntityTypes.Contains(x.TranslationEntityType) &&

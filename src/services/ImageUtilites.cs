@@ -32,13 +32,13 @@ namespace MenuOnlineFendanix.services
                         {
                             // Height follows from width. For example, an 800x600 image with width
                             // 400 gives 600 / 800 * 400 = 300.
-                            newHeight = (int)((float)originalHeight / (float)originalWidth * newWidth);
+                            newHeight = (int)((float)originalHeight / originalWidth * newWidth);
                         }
                         else if (newWidth == 0)
                         {
                             // Width follows from height. For example, an 800x600 image with height
                             // 300 gives 400.
-                            newWidth = (int)((float)originalWidth / (float)originalHeight * newHeight);
+                            newWidth = (int)((float)originalWidth / originalHeight * newHeight);
                         }
                     }
                     else

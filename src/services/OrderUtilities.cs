@@ -35,11 +35,7 @@ namespace MenuOnlineFendanix.services
                 modifierOptionAndGroup.AddRange(modifierOptions.Select(o => new ModifierOptionAndGroup(o, modifierGroup)));
             }
 
-            // Both of these are replaced or unused; the result comes only from the grouping below.
-            var modifierOptionsInOrderDetailIds = orderDetail.OrderDetailModifier.Select(m => m.ModifierOptionId).ToHashSet();
-            var modifierOptionsGrouped = new Dictionary<(string Label, int? SortOrder), IEnumerable<string>>();
-
-            modifierOptionsGrouped = modifierOptionAndGroup
+            var modifierOptionsGrouped = modifierOptionAndGroup
                 .GroupBy(
                     modifier => GetModifierGroupDescriptor(modifier.ModifierGroup),
                     modifier => GetModifierOptionDescriptor(modifier.ModifierOption)

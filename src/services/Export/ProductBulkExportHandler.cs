@@ -53,8 +53,7 @@ namespace MenuOnlineFendanix.services.Export
                 var productVariantsWorkSheet = package.Workbook.Worksheets.Add("ProdVariants");
                 var productWorksheet = package.Workbook.Worksheets.Add("Products");
 
-                ProductBulkExportDTO exportDto = new ProductBulkExportDTO();
-                exportDto = await getExportData();
+                var exportDto = await getExportData();
                 var row = 1;
                 var column = BeginProducts;
 
@@ -375,12 +374,6 @@ namespace MenuOnlineFendanix.services.Export
         private async Task<ProductBulkExportDTO> getExportData()
         {
             ProductBulkExportDTO exportDto = new ProductBulkExportDTO();
-            exportDto.Products = new List<ProductDTO>();
-            exportDto.Variants = new List<VariantDTO>();
-            exportDto.ModifierGroups = new List<ModifierGroupDTO>();
-            exportDto.ModifierOptions = new List<ModifierOption>();
-            exportDto.Categories = new List<CategoryDTO>();
-
             exportDto.Products = mapper.Map<List<ProductDTO>>(await repositoryProducts.GetAll());
 
             exportDto.Variants = mapper.Map<List<VariantDTO>>(await repositoryVariants.GetAll());

@@ -59,15 +59,6 @@ namespace MenuOnlineFendanix.services.Export
         private async Task<TranslationsBulkExportDTO> GetExportData()
         {
             var exportDto = new TranslationsBulkExportDTO();
-            exportDto.Entities.Products = new List<ProductDTO>();
-            exportDto.Entities.Variants = new List<VariantDTO>();
-            exportDto.Entities.ModifierGroups = new List<ModifierGroupDTO>();
-            exportDto.Entities.ModifierOptions = new List<ModifierOption>();
-            exportDto.Entities.Categories = new List<CategoryDTO>();
-            exportDto.Translations = new List<TranslationDTO>();
-
-            // These assignments replace the empty lists created above, so the earlier
-            // initialisation only matters if a mapping throws.
             exportDto.Entities.Products = _mapper.Map<List<ProductDTO>>(await _repositoryProducts.GetAll());
             exportDto.Entities.Variants = _mapper.Map<List<VariantDTO>>(await _repositoryVariants.GetAll());
             exportDto.Entities.ModifierGroups = _mapper.Map<List<ModifierGroupDTO>>(await _repositoryModifierGroups.GetAll());
@@ -114,13 +105,11 @@ namespace MenuOnlineFendanix.services.Export
             var variantWorksheet = package.Workbook.Worksheets.Add("Translation Variants");
             var categoryWorksheet = package.Workbook.Worksheets.Add("Translation Categories");
             var productWorksheet = package.Workbook.Worksheets.Add("Translation Products");
-            TranslationsBulkExportDTO exportData = new TranslationsBulkExportDTO();
-            List<string> languageCodes;
-            exportData = await GetExportData();
+            var exportData = await GetExportData();
             // Language columns come only from codes that occur in at least one translation, sorted
             // ordinally, so every sheet shares the same column order. With no translations, only
             // the source column is written.
-            languageCodes = exportData.Translations.Select(x => x.LanguageCode).Distinct().OrderBy(x => x).ToList();
+            var languageCodes = exportData.Translations.Select(x => x.LanguageCode).Distinct().OrderBy(x => x).ToList();
             int row = 1;
             int col = 1;
             productWorksheet.Cells[row, col].Value = "Name";
