@@ -25,15 +25,15 @@ public class DashboardBusinessLogic
     {
         // Loads six months up to five minutes ahead, so orders stamped slightly after the current
         // time are still counted.
-        var details_filtered_for_1 = await dashboardDataAccess.GetProductDetails(DateTime.Now.AddMonths(-6), DateTime.Now.AddMinutes(5));
+        var productDetails = await dashboardDataAccess.GetProductDetails(DateTime.Now.AddMonths(-6), DateTime.Now.AddMinutes(5));
         // Today is matched on day, month and year separately; this is the same calendar day as
         // comparing OrderDate.Date with today.
-        double totalForTheDay = details_filtered_for_1.Where(d 
+        double totalForTheDay = productDetails.Where(d 
             => d.OrderDate.Day == DateTime.Now.Day && d.OrderDate.Month == DateTime.Now.Month && d.OrderDate.Year == DateTime.Now.Year
         ).Sum(p => p.UnitPrice);
 
         // Sums yesterday only up to the current time of day, as the card label says.
-        double totalForTheYesterday = details_filtered_for_1.Where(d
+        double totalForTheYesterday = productDetails.Where(d
             => d.OrderDate.Date == DateTime.Now.Date.AddDays(-1) && d.OrderDate <= DateTime.Now.AddDays(-1)
         ).Sum(p => p.UnitPrice);
 

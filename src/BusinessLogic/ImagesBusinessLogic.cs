@@ -281,7 +281,7 @@ namespace MenuOnlineFendanix.BusinessLogic
         {
             string? imageCategory = null;
             string fileNameWithoutPrefix = fileName;
-            int productId = 0;
+            int objectId = 0;
             int imageNumber = 0;
 
             foreach (var catPrefix in ValidCategoryPrefixes)
@@ -298,14 +298,14 @@ namespace MenuOnlineFendanix.BusinessLogic
             var fileNameParts = fileNameWithoutPrefix.Split(BusinessLogicConstants.Images.ReferredObjectIdSeparator, StringSplitOptions.RemoveEmptyEntries);
 
             if (fileNameParts.Length > 0)
-                int.TryParse(fileNameParts[0], out productId);
+                int.TryParse(fileNameParts[0], out objectId);
 
             if (fileNameParts.Length > 1)
                 int.TryParse(fileNameParts[1].Substring(0, Math.Min(2, fileNameParts[1].Length)), out imageNumber);
 
-            var isItemValid = imageCategory is not null && productId > 0;
+            var isItemValid = imageCategory is not null && objectId > 0;
 
-            return (imageCategory, productId, imageNumber, isItemValid);
+            return (imageCategory, objectId, imageNumber, isItemValid);
         }
 
         private string BuildUncategorizedProductImagePath(string uncategorizedImagesPath, int productId, string imageExtension)

@@ -54,8 +54,8 @@ namespace MenuOnlineFendanix.BusinessLogic
 
         private async Task<long> GetGroupIdForNewOrder(int numTable)
         {
-            var timeSpan = DateTime.UtcNow;
-            var (groupId, maxId) = await repository.GetMaxTableGroupId(numTable, timeSpan);
+            var utcNow = DateTime.UtcNow;
+            var (groupId, maxId) = await repository.GetMaxTableGroupId(numTable, utcNow);
 
             // When no current group exists for the table, a new group id is one past the largest
             // existing id. Two orders created at the same moment can read the same maximum and get

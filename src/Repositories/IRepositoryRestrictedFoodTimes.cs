@@ -6,10 +6,7 @@ namespace MenuOnlineFendanix.Repositories
     {
         Task<List<RestrictedFoodTimes>> GetAllByCategory(int categoryId);
         Task<int> Create(RestrictedFoodTimes restrictedFoodTimes);
-        /// <summary>
-        /// Delete takes a category id, not a record id, unlike IfExists.
-        /// </summary>
-        Task Delete(int categoryId);
+        Task Delete(int id);
         Task DeleteRange(List<RestrictedFoodTimes> restrictedFoodTimes);
         Task<bool> IfExists(int id);
     }

@@ -32,7 +32,6 @@ namespace MenuOnlineFendanix.Repositories.BusinessIntelligence
         /// </summary>
         public async Task CreateOrderDetailsStatistics(Order order)
         {
-            var ordersToSave = new List<OrderDetailStatistics>();
             var useNameToPrint = false;
             var modifierGroup = "";
             var modifierOption = "";

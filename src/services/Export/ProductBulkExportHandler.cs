@@ -302,8 +302,7 @@ namespace MenuOnlineFendanix.services.Export
             productWorksheet.Cells[row, 8].Value = "HideOptions";
             productWorksheet.Cells[row, 9].Value = "Categoria 1";
             productWorksheet.Cells[row, 10].Value = "Categoria 2";
-            // BeginProducts is 11, the same column number as the third category here.
-            productWorksheet.Cells[row, BeginProducts].Value = "Categoria 3";
+            productWorksheet.Cells[row, 11].Value = "Categoria 3";
             productWorksheet.Cells[row, 12].Value = "SubCategoria 1";
             productWorksheet.Cells[row, 13].Value = "SubCategoria 2";
             productWorksheet.Cells[row, 14].Value = "SubCategoria 3";
@@ -341,7 +340,7 @@ namespace MenuOnlineFendanix.services.Export
                 productWorksheet.Cells[row, 8].Value = hideOptions;
                 productWorksheet.Cells[row, 9].Value = categories.FirstOrDefault() != null ? categories.FirstOrDefault().Name : string.Empty;
                 productWorksheet.Cells[row, 10].Value = categories.Skip(1).FirstOrDefault() != null ? categories.Skip(1).FirstOrDefault().Name : string.Empty;
-                productWorksheet.Cells[row, BeginProducts].Value = categories.Skip(2).FirstOrDefault() != null ? categories.Skip(2).FirstOrDefault().Name : string.Empty;
+                productWorksheet.Cells[row, 11].Value = categories.Skip(2).FirstOrDefault() != null ? categories.Skip(2).FirstOrDefault().Name : string.Empty;
                 productWorksheet.Cells[row, 12].Value = subCategories.FirstOrDefault() != null ? subCategories.FirstOrDefault().Name : string.Empty;
                 productWorksheet.Cells[row, 13].Value = subCategories.Skip(1).FirstOrDefault() != null ? subCategories.Skip(1).FirstOrDefault().Name : string.Empty;
                 productWorksheet.Cells[row, 14].Value = subCategories.Skip(2).FirstOrDefault() != null ? subCategories.Skip(2).FirstOrDefault().Name : string.Empty;
