@@ -107,7 +107,7 @@ namespace MenuOnlineFendanix.services.Export
             var productWorksheet = package.Workbook.Worksheets.Add("Translation Products");
             var exportData = await GetExportData();
             // Language columns come only from codes that occur in at least one translation, sorted
-            // ordinally, so every sheet shares the same column order. With no translations, only
+            // so every sheet shares the same column order. With no translations, only
             // the source column is written.
             var languageCodes = exportData.Translations.Select(x => x.LanguageCode).Distinct().OrderBy(x => x).ToList();
             int row = 1;
